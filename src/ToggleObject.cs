@@ -15,6 +15,11 @@ public class ToggleObject : MonoBehaviour
     [Header("Поведение")]
     [SerializeField] private bool _disableOnStart = false;
 
+    private void Start()
+    {
+        if (_disableOnStart) Disable();
+    }
+
     /// <summary>
     /// Enable, Disable and Toggle do nothing when _target is unassigned.
     /// </summary>
