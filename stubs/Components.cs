@@ -38,7 +38,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
-        readonly HashSet<int> _triggers = new HashSet<int>();
         readonly Dictionary<int, Action> _onTrigger = new Dictionary<int, Action>();
 
         public static int StringToHash(string name)
@@ -65,7 +64,6 @@ namespace UnityEngine
 
         public void SetTrigger(int id)
         {
-            _triggers.Add(id);
             if (_onTrigger.TryGetValue(id, out var callback)) callback();
         }
 
@@ -155,7 +153,7 @@ namespace UnityEngine.UI
 {
     public class Image : Behaviour
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
         public Color color { get; set; } = Color.white;

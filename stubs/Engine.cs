@@ -217,8 +217,9 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy;
 
-        /// <summary>One frame, in Unity's order: Start, Update, agents, coroutines, triggers, LateUpdate,
-        /// then a scene load that was asked for and the objects destroyed during the frame.</summary>
+        /// <summary>One frame, in the stand-in's own order (Unity runs physics and trigger messages before
+        /// Update): Start, Update, agents and rigidbodies, coroutines, trigger messages, LateUpdate, then a
+        /// scene load that was asked for and the objects destroyed during the frame.</summary>
         public static void Step()
         {
             _frame++;
@@ -235,6 +236,7 @@ namespace UnityEngine
 
             foreach (var agent in Live().SelectMany(o => o.components.OfType<NavMeshAgent>()).ToList())
                 if (agent.enabled && agent.gameObject.activeInHierarchy) agent.Walk(Time.deltaTime);
+            foreach (var body in Live().SelectMany(o => o.components.OfType<Rigidbody>()).ToList()) body.Simulate(Time.deltaTime);
 
             foreach (var co in _coroutines.ToList())
             {
@@ -299,7 +301,7 @@ namespace UnityEngine
                     if (!a.isTrigger && !b.isTrigger) continue;
                     Component ba = a.Body, bb = b.Body;
                     if (ba == null && bb == null || ba != null && ba == bb) continue;
-                    if (a.WorldBox.Overlaps(b.WorldBox)) now.Add((a, b));
+                    if (Collider.Overlap(a, b)) now.Add((a, b));
                 }
             foreach (var (a, b) in now)
                 if (!_touching.Contains((a, b))) Touch("OnTriggerEnter", a, b);
@@ -365,7 +367,7 @@ namespace UnityEngine
         public static void Quit() => EngineHost.QuitRequested = true;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

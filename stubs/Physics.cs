@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine (not Unity's code): plain physics on world-aligned boxes. Colliders are
-// their bounds; casts skip a collider they start inside; a character controller stops on what is below
-// it and nothing else; rigidbodies hold their fields and are not simulated.
+// Stand-in for the Unity engine (not Unity's code): plain physics on world-aligned boxes. Box colliders
+// are their bounds, a sphere overlaps as a sphere but is cast against as its bounding box; casts skip a
+// collider they start inside. A character controller stands on what is below it and a wall stops it
+// without sliding; a rigidbody falls, flies by its velocity and rests on the first top it meets, with no
+// rotation, bounce, friction or side collisions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +21,7 @@ namespace UnityEngine
             p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
 
         public Box Expand(Vector3 half) => new Box { min = min - half, max = max + half };
+        public Box Shift(Vector3 by) => new Box { min = min + by, max = max + by };
 
         /// <summary>Distance along a unit direction to where the ray enters the box.</summary>
         public bool Ray(Vector3 o, Vector3 d, out float distance)
@@ -52,6 +55,11 @@ namespace UnityEngine
         internal Component Body => this is CharacterController ? this
             : (Component)GetComponentInParent<Rigidbody>() ?? GetComponentInParent<CharacterController>();
 
+        /// <summary>Whether this collider and a world box overlap.</summary>
+        internal virtual bool Overlaps(Box other) => WorldBox.Overlaps(other);
+
+        internal static bool Overlap(Collider a, Collider b) => b is SphereCollider ? b.Overlaps(a.WorldBox) : a.Overlaps(b.WorldBox);
+
         protected Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
@@ -64,19 +72,28 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
-        internal override Box WorldBox
+
+        float WorldRadius
         {
             get
             {
                 var s = Abs(transform.lossyScale);
-                return new Box(transform.TransformPoint(center), Vector3.one * radius * Math.Max(s.x, Math.Max(s.y, s.z)));
+                return radius * Math.Max(s.x, Math.Max(s.y, s.z));
             }
         }
-    }
 
-    public enum CollisionFlags { None = 0, Below = 4 }
+        internal override Box WorldBox => new Box(transform.position, Vector3.one * WorldRadius);
+
+        /// <summary>The nearest point of the box lies within the radius.</summary>
+        internal override bool Overlaps(Box other)
+        {
+            var c = transform.position;
+            var nearest = new Vector3(Mathf.Clamp(c.x, other.min.x, other.max.x), Mathf.Clamp(c.y, other.min.y, other.max.y),
+                Mathf.Clamp(c.z, other.min.z, other.max.z));
+            return (nearest - c).magnitude <= WorldRadius;
+        }
+    }
 
     public class CharacterController : Collider
     {
@@ -87,42 +104,53 @@ namespace UnityEngine
 
         internal override Box WorldBox => new Box(transform.TransformPoint(center), new Vector3(radius, height * 0.5f, radius));
 
-        /// <summary>Moves by the motion; a move down stops on the top of the highest solid collider whose
-        /// top the feet cross. Walls are not resolved. A disabled controller does not move.</summary>
-        public CollisionFlags Move(Vector3 motion)
+        /// <summary>Moves by the motion. The horizontal part stops where the body would overlap a solid
+        /// collider whose top is above its feet (a wall); a move down stops on the top of the highest solid
+        /// collider whose top the feet cross. A disabled controller does not move.</summary>
+        public void Move(Vector3 motion)
         {
-            if (!Live) return CollisionFlags.None;
+            if (!Live) return;
             var box = WorldBox;
-            float feet = box.min.y;
-            var pos = transform.position + new Vector3(motion.x, 0f, motion.z);
+            var flat = new Vector3(motion.x, 0f, motion.z);
+            var moved = box.Shift(flat).Expand(Vector3.one * -1e-3f);
+            if (Solids(this).Any(c => c.WorldBox.max.y > box.min.y + 1e-3f && c.Overlaps(moved))) flat = Vector3.zero;
+            var pos = transform.position + flat;
             isGrounded = false;
             if (motion.y < 0f)
             {
-                float x0 = box.min.x + motion.x, x1 = box.max.x + motion.x, z0 = box.min.z + motion.z, z1 = box.max.z + motion.z;
-                float? top = null;
-                foreach (var c in AllLive())
-                {
-                    if (c.isTrigger || c == this || c.transform.IsChildOf(transform)) continue;
-                    var b = c.WorldBox;
-                    bool under = x0 <= b.max.x && x1 >= b.min.x && z0 <= b.max.z && z1 >= b.min.z;
-                    if (under && b.max.y <= feet + 1e-3f && b.max.y >= feet + motion.y && (top == null || b.max.y > top))
-                        top = b.max.y;
-                }
+                float? top = Landing(this, box.Shift(flat), motion.y);
                 isGrounded = top != null;
-                pos.y += isGrounded ? top.Value - feet : motion.y;
+                pos.y += isGrounded ? top.Value - box.min.y : motion.y;
             }
             else pos.y += motion.y;
             transform.position = pos;
-            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
 
         internal static IEnumerable<Collider> AllLive() =>
             EngineHost.Live().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.Live);
+
+        /// <summary>Live solid colliders that are not carried by the body itself or its children.</summary>
+        internal static IEnumerable<Collider> Solids(Component body) =>
+            AllLive().Where(c => !c.isTrigger && c != body && !c.transform.IsChildOf(body.transform));
+
+        /// <summary>The highest top of a solid collider under the box that its bottom crosses when it moves down by dy.</summary>
+        internal static float? Landing(Component body, Box box, float dy)
+        {
+            float? top = null;
+            foreach (var c in Solids(body))
+            {
+                var b = c.WorldBox;
+                bool under = box.min.x <= b.max.x && box.max.x >= b.min.x && box.min.z <= b.max.z && box.max.z >= b.min.z;
+                if (under && b.max.y <= box.min.y + 1e-3f && b.max.y >= box.min.y + dy && (top == null || b.max.y > top))
+                    top = b.max.y;
+            }
+            return top;
+        }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum ForceMode { Impulse }
+    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum CollisionDetectionMode { Discrete, ContinuousDynamic }
 
     public class Rigidbody : Component
     {
@@ -130,19 +158,40 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
+        public float mass { get; } = 1f;
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
+            if (!isKinematic) velocity += force / mass;
+        }
+
+        /// <summary>One step of a dynamic body: gravity, the move by its velocity, and a rest on the first
+        /// solid top that its collider's bottom crosses on the way down.</summary>
+        internal void Simulate(float dt)
+        {
+            if (destroyed || !gameObject.activeInHierarchy || isKinematic) return;
+            if (useGravity) velocity += new Vector3(0f, -9.81f * dt, 0f);
+            var move = velocity * dt;
+            var own = GetComponent<Collider>();
+            if (move.y < 0f && own != null && own.Live && !own.isTrigger)
+            {
+                var box = own.WorldBox;
+                var flat = new Vector3(move.x, 0f, move.z);
+                float? top = CharacterController.Landing(this, box.Shift(flat), move.y);
+                if (top != null)
+                {
+                    transform.position += new Vector3(move.x, top.Value - box.min.y, move.z);
+                    velocity = Vector3.zero;
+                    return;
+                }
+            }
+            transform.position += move;
         }
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Ignore, Collide }
 
     public struct LayerMask
     {
