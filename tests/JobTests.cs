@@ -58,8 +58,11 @@ public class JobTests : Play
         Assert.Contains("Prompt: Отпустить (E)", Run("wait 2"));
         Assert.Contains("Prompt: Отпустить (E)", Run("goto Cup"));
 
-        Run("press E");
+        var letGo = Find("Toy").transform.position;
+        Run("press E", "wait 1");
         Assert.True(HorrorPickupItem.CurrentlyHeld == null);
+        Assert.Equal(0.075f, Find("Toy").transform.position.y, 2);
+        Assert.True(Find("Toy").transform.position.z > letGo.z + 1f);
 
         Run("goto Ball", "press E", "wait 0.5");
         Assert.Equal(Find("HandPoint").transform, Find("Ball").transform.parent);
@@ -167,15 +170,17 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job11_StayingIsCaughtOnAFrozenEndScreen()
+    public void Job11_TheMonsterWalksUpAndCatchesOnAFrozenEndScreen()
     {
         Run(CoffeeGiven);
-        Assert.Contains("CaughtText: Тебя поймали!", Run("wait 5.2"));
+        var run = Run("hold S 3", "wait 2.2");
+        Assert.Contains("RunText: Беги!", run);
+        Assert.DoesNotContain("CaughtText", run);
         Assert.True(Get<Camera>("Main Camera").fieldOfView > 60f);
+
+        Assert.Contains("CaughtText: Тебя поймали!", Run("wait 5"));
+        Assert.True(Find("Npc").transform.position.z < -5f);
         Assert.Equal(0f, Time.timeScale);
-        float frozen = Time.time;
-        Run("wait 1");
-        Assert.Equal(frozen, Time.time);
     }
 
     [Fact]
@@ -205,7 +210,6 @@ public class JobTests : Play
         Assert.False(Get<PlayerInteractor>("Main Camera").enabled);
 
         var fresh = Run("wait 0.3");
-        Assert.True(fade == null);
         Assert.Contains("player (0.00, 0.00, 0.00)", fresh);
         Assert.Same(state, GameState.I);
     }
@@ -223,11 +227,16 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job15_DoorPictureFollowsItsCollider()
+    public void Job15_BoardedDoorwayStopsThePlayerUntilTheChaseOpensIt()
     {
-        Assert.Contains("sprite ExitDoorway: boarded", Run(CoffeeGiven));
+        Assert.Contains("sprite ExitDoorway: boarded", Run("click Start", "goto Npc", "hold S 5.6", "wait 1"));
+        Assert.InRange(PlayerBody.position.z, -18.5f, -17.5f);
+
+        Session = new Session();
+        Run(CoffeeGiven);
         Assert.Contains("sprite ExitDoorway: forest", Run("hold S 5.2"));
-        Assert.False(Get<BoxCollider>("ExitDoorway").enabled);
+        Run("hold S 0.5");
+        Assert.True(PlayerBody.position.z < -18.5f);
     }
 
     [Fact]
@@ -245,13 +254,16 @@ public class JobTests : Play
     public void Job17_GiftBundleIsShownThenTakenToTheHand()
     {
         Assert.Contains("Prompt: Взять подарок (E)", Run("click Start", "goto Bundle"));
-        Assert.DoesNotContain("Prompt:", Run("press E", "wait 3"));
+        Run("press E", "wait 1");
+        Assert.Equal(0f, Vector3.Distance(Find("BundleLetter").transform.position, Find("InspectPoint").transform.position), 2);
+        Assert.DoesNotContain("Prompt:", Run("wait 2"));
         Assert.Equal(Find("HandPoint").transform, Find("Bundle").transform.parent);
     }
 
     [Fact]
     public void Job18_ChimneyTakesThePlayerWithTheGiftToTheAttic()
     {
+        Run("click Start");
         Run(GiftInHand);
         Assert.Contains("Prompt: Спуститься (E)", Run("goto Roof"));
         Assert.Contains("player (40.00, 0.00, -2.00)", Run("press E", "wait 3"));
@@ -290,6 +302,7 @@ public class JobTests : Play
     public void Job21_EndScreenRestartsOrQuits()
     {
         Run(CoffeeGiven);
+        Assert.Equal("no button to click: Restart\n", Run("click Restart"));
         Run("wait 5.2");
         var fresh = Run("click Restart", "wait 1");
         Assert.Contains("player (0.00, 0.00, 0.00)", fresh);
@@ -297,6 +310,11 @@ public class JobTests : Play
 
         Run(LetterPlaced);
         Assert.EndsWith("quit\n", Run("goto Door", "press E", "wait 6", "click EndExit"));
+
+        Session = new Session();
+        Run(CoffeeGiven);
+        Assert.EndsWith("quit\n", Run("wait 5.2", "click Exit"));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public abstract class Play
 
     protected static readonly string[] CoffeeGiven = CoffeeInHand.Concat(new[] { "goto Npc", "press E" }).ToArray();
 
-    protected static readonly string[] GiftInHand = { "click Start", "goto Letter", "press E", "wait 4", "goto GiftBox", "press E" };
+    protected static readonly string[] GiftInHand = { "goto Letter", "press E", "wait 4", "goto GiftBox", "press E" };
 
     protected static readonly string[] LetterPlaced = GiftInHand.Concat(new[] { "goto Tree", "press E", "wait 1" }).ToArray();
 
