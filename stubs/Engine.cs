@@ -291,8 +291,7 @@ namespace UnityEngine
         /// <summary>Trigger messages when a trigger and a collider with a body start or stop overlapping.</summary>
         static void Triggers()
         {
-            var cols = Live().Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            var cols = Physics.AllLive().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)

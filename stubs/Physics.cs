@@ -113,38 +113,17 @@ namespace UnityEngine
             var box = WorldBox;
             var flat = new Vector3(motion.x, 0f, motion.z);
             var moved = box.Shift(flat).Expand(Vector3.one * -1e-3f);
-            if (Solids(this).Any(c => c.WorldBox.max.y > box.min.y + 1e-3f && c.Overlaps(moved))) flat = Vector3.zero;
+            if (Physics.Solids(this).Any(c => c.WorldBox.max.y > box.min.y + 1e-3f && c.Overlaps(moved))) flat = Vector3.zero;
             var pos = transform.position + flat;
             isGrounded = false;
             if (motion.y < 0f)
             {
-                float? top = Landing(this, box.Shift(flat), motion.y);
+                float? top = Physics.Landing(this, box.Shift(flat), motion.y);
                 isGrounded = top != null;
                 pos.y += isGrounded ? top.Value - box.min.y : motion.y;
             }
             else pos.y += motion.y;
             transform.position = pos;
-        }
-
-        internal static IEnumerable<Collider> AllLive() =>
-            EngineHost.Live().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.Live);
-
-        /// <summary>Live solid colliders that are not carried by the body itself or its children.</summary>
-        internal static IEnumerable<Collider> Solids(Component body) =>
-            AllLive().Where(c => !c.isTrigger && c != body && !c.transform.IsChildOf(body.transform));
-
-        /// <summary>The highest top of a solid collider under the box that its bottom crosses when it moves down by dy.</summary>
-        internal static float? Landing(Component body, Box box, float dy)
-        {
-            float? top = null;
-            foreach (var c in Solids(body))
-            {
-                var b = c.WorldBox;
-                bool under = box.min.x <= b.max.x && box.max.x >= b.min.x && box.min.z <= b.max.z && box.max.z >= b.min.z;
-                if (under && b.max.y <= box.min.y + 1e-3f && b.max.y >= box.min.y + dy && (top == null || b.max.y > top))
-                    top = b.max.y;
-            }
-            return top;
         }
     }
 
@@ -158,13 +137,13 @@ namespace UnityEngine
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; } = 1f;
         public RigidbodyInterpolation interpolation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (!isKinematic) velocity += force / mass;
+            // Every body weighs 1 kg, so an impulse is a change of velocity.
+            if (!isKinematic) velocity += force;
         }
 
         /// <summary>One step of a dynamic body: gravity, the move by its velocity, and a rest on the first
@@ -179,7 +158,7 @@ namespace UnityEngine
             {
                 var box = own.WorldBox;
                 var flat = new Vector3(move.x, 0f, move.z);
-                float? top = CharacterController.Landing(this, box.Shift(flat), move.y);
+                float? top = Physics.Landing(this, box.Shift(flat), move.y);
                 if (top != null)
                 {
                     transform.position += new Vector3(move.x, top.Value - box.min.y, move.z);
@@ -243,8 +222,29 @@ namespace UnityEngine
             return found;
         }
 
+        internal static IEnumerable<Collider> AllLive() =>
+            EngineHost.Live().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.Live);
+
+        /// <summary>Live solid colliders that are not carried by the body itself or its children.</summary>
+        internal static IEnumerable<Collider> Solids(Component body) =>
+            AllLive().Where(c => !c.isTrigger && c != body && !c.transform.IsChildOf(body.transform));
+
+        /// <summary>The highest top of a solid collider under the box that its bottom crosses when it moves down by dy.</summary>
+        internal static float? Landing(Component body, Box box, float dy)
+        {
+            float? top = null;
+            foreach (var c in Solids(body))
+            {
+                var b = c.WorldBox;
+                bool under = box.min.x <= b.max.x && box.max.x >= b.min.x && box.min.z <= b.max.z && box.max.z >= b.min.z;
+                if (under && b.max.y <= box.min.y + 1e-3f && b.max.y >= box.min.y + dy && (top == null || b.max.y > top))
+                    top = b.max.y;
+            }
+            return top;
+        }
+
         static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction q) =>
             (layerMask & 1) == 0 ? Enumerable.Empty<Collider>()
-                : CharacterController.AllLive().Where(c => q != QueryTriggerInteraction.Ignore || !c.isTrigger);
+                : AllLive().Where(c => q != QueryTriggerInteraction.Ignore || !c.isTrigger);
     }
 }
