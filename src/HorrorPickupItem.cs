@@ -66,8 +66,9 @@ public class HorrorPickupItem : MonoBehaviour, IInteractable
     private void LateUpdate()
     {
         // LateUpdate runs after camera movement in Update, so the held item follows the camera's
-        // final pose for the frame instead of lagging one frame behind.
-        if (!_isHeld || _holder == null) return;
+        // final pose for the frame instead of lagging one frame behind. Another script may have
+        // cleared CurrentlyHeld to take the item away; then it is no longer held.
+        if (!_isHeld || _holder == null || CurrentlyHeld != this) return;
 
         UpdateHeldPosition();
     }

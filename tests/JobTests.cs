@@ -66,6 +66,14 @@ public class JobTests : Play
 
         Run("goto Ball", "press E", "wait 0.5");
         Assert.Equal(Find("HandPoint").transform, Find("Ball").transform.parent);
+
+        // Another script takes the held cup away by clearing CurrentlyHeld: the cup stays, the lid can be taken.
+        Run("goto Cup", "press E", "wait 0.5");
+        HorrorPickupItem.CurrentlyHeld = null;
+        var left = Find("Cup").transform.position;
+        Run("goto Lid", "press E");
+        Assert.Equal(left, Find("Cup").transform.position);
+        Assert.Equal("Lid", HorrorPickupItem.CurrentlyHeld.name);
     }
 
     [Fact]
