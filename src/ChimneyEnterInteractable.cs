@@ -124,6 +124,7 @@ public class ChimneyEnterInteractable : MonoBehaviour, IInteractable
 
         // Вернуть управление
         if (controller) controller.enabled = true;
+        if (col && !_onlyOnce) col.enabled = true;
 
         if (look) look.enabled = true;
         if (noise) noise.enabled = true;

@@ -41,8 +41,7 @@ public class NoiseZoneTrigger : MonoBehaviour
 
         if (_mode == TriggerMode.OncePerEnter)
         {
-            // OncePerEnter fires only the first time for this component's lifetime, not once per
-            // entry, since the flag is never cleared.
+            // OncePerEnter fires once per entry; OnTriggerExit clears the flag.
             if (_used) return;
             _used = true;
             Fire();
@@ -54,6 +53,11 @@ public class NoiseZoneTrigger : MonoBehaviour
         // Cooldown uses scaled time, so it pauses with time scale zero.
         _nextAllowedTime = Time.time + _cooldown;
         Fire();
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.CompareTag(_playerTag)) _used = false;
     }
 
     private void Fire()
