@@ -1,10 +1,13 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.Serialization;
 
 public class SimpleEndPanel : MonoBehaviour
 {
-    [SerializeField] private CanvasGroup _panel2;
-    [SerializeField] private TextMeshProUGUI _text2;
+    [FormerlySerializedAs("_panel2")]
+    [SerializeField] private CanvasGroup _linePanel;
+    [FormerlySerializedAs("_text2")]
+    [SerializeField] private TextMeshProUGUI _lineText;
     [Header("UI")]
     [SerializeField] private GameObject _panel;      // Canvas (End)
     [SerializeField] private TextMeshProUGUI _text;  // Текст последней реплики/титры
@@ -34,18 +37,18 @@ public class SimpleEndPanel : MonoBehaviour
     /// </summary>
     public void Show(string line)
     {
-        if (_text2 != null)
-            _text2.text = line;
+        if (_lineText != null)
+            _lineText.text = line;
 
-        if (_panel2 != null)
-            _panel2.alpha = 1f; // показать UI
+        if (_linePanel != null)
+            _linePanel.alpha = 1f; // показать UI
     }
 
 
     public void Hide()
     {
-        if (_panel2 != null)
-            _panel2.alpha = 0f; // скрыть UI
+        if (_linePanel != null)
+            _linePanel.alpha = 0f; // скрыть UI
     }
 
     /// <summary>
