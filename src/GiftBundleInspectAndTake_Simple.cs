@@ -143,7 +143,7 @@ public class GiftBundleInspectAndTake_Simple : MonoBehaviour, IInteractable
         transform.localPosition = new Vector3(0f, -0.12f, 0.55f);
         // The local offset replaces the pose reached by the lerp, so the box ends 0.55 in front of
         // and 0.12 below the hand point.
-        transform.localEulerAngles = new Vector3(0f, 0f, 0f);
+        transform.localEulerAngles = Vector3.zero;
 
         // Разблокируем игрока
         interactor.enabled = true;
